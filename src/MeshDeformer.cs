@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour: Start and Update are both empty.
+/// </summary>
+public class MeshDeformer : MonoBehaviour
+{
+    void Start()
+    {
+    }
+	
+    void Update()
+    {
+    }
+}
