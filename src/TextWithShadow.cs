@@ -15,6 +15,9 @@ public class TextWithShadow : MonoBehaviour
 				go.transform.parent = tf.transform;
 				go.transform.Translate (0, 0, -5);
 		
+				// The copy is only a shadow: without this it would make a shadow of its own every frame.
+				Destroy (go.GetComponent<TextWithShadow> ());
+
 				GUIText tfShadow = go.GetComponent<GUIText> ();
 				Vector2 offset = tfShadow.pixelOffset;
 				offset.x += 2;	// shift shadow right by 2 pixels

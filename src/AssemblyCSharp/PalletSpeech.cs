@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Pallet;
+using static Pallet;
 
 namespace AssemblyCSharp
 {
