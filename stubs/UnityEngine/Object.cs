@@ -27,6 +27,13 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { Host.destroy(obj, t); }
 		public static void DontDestroyOnLoad(Object target) { }
+		public static T[] FindObjectsOfType<T>() where T : Component
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject g in Host.objects)
+				if (g.activeInHierarchy) found.AddRange(g.GetComponents<T>());
+			return found.ToArray();
+		}
 	}
 
 	public sealed class GameObject : Object
@@ -55,6 +62,13 @@ namespace UnityEngine
 			foreach (Component c in components)
 				if (c is T) return c as T;
 			return null;
+		}
+		public T[] GetComponents<T>() where T : class
+		{
+			List<T> found = new List<T>();
+			foreach (Component c in components)
+				if (c is T) found.Add(c as T);
+			return found.ToArray();
 		}
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
