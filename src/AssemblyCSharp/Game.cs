@@ -48,6 +48,8 @@ public class Game : MonoBehaviour
 	/// </summary>
 	void Start ()
 	{
+		// Reset before the interstitial, which slows time while it shows.
+		Time.timeScale = 1.0f;
 		// An interstitial needs more than 2 global deliveries and over 100 seconds of Time.time
 		// since the last one.
 		if( Persistent.getInstance().getGlobalPalletDelivered() > 2 && 
@@ -63,7 +65,6 @@ public class Game : MonoBehaviour
 		_pallets = new List<GameObject>();
 		
 		Application.targetFrameRate = 60;
-		Time.timeScale = 1.0f;
 		
 		float ratio = (float)Screen.width/(float)Screen.height;
 
