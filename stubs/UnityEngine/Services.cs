@@ -56,7 +56,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			foreach (GameObject g in Host.objects.ToArray())
-				Host.sendAll(g, "OnApplicationQuit", null);
+				if (g.activeInHierarchy) Host.sendAll(g, "OnApplicationQuit", null);
 			PlayerPrefs.Save();
 			Host.quit = true;
 		}
