@@ -238,6 +238,13 @@ public class GameTests
 		Transform pivot = find("CameraPivot").transform;
 		tap(CamLeft);
 		Assert.Equal(new Vector3(1, 0, 0), pivot.forward);
+		// The main camera eases to its point on the turned pivot and looks at the forklift, raised.
+		seconds(4);
+		Transform camera = Camera.main.transform;
+		Assert.True(Vector3.Distance(new Vector3(-7, 4, 0), camera.position) < .1f);
+		Vector3 target = find("Forklift").transform.position + SmoothCameraAdvanced.LookAtOffset;
+		Assert.Equal((target - camera.position).normalized, camera.forward);
+		Assert.Equal(2.2f, SmoothCameraAdvanced.LookAtOffset.y, 3);
 		tap(CamRight);
 		tap(CamRight);
 		Assert.Equal(new Vector3(-1, 0, 0), pivot.forward);
