@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
@@ -114,7 +113,6 @@ namespace UnityEngine
 		static int _seed;
 		public static int seed { get { return _seed; } set { _seed = value; _random = new System.Random(value); } }
 		public static int Range(int min, int max) { return max <= min ? min : _random.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }
 	}
 
 	public struct Rect
