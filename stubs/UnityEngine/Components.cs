@@ -12,15 +12,7 @@ namespace UnityEngine
 		public float fieldOfView = 60, orthographicSize = 5;
 		public static Camera main
 		{
-			get
-			{
-				foreach (GameObject g in Host.objects)
-				{
-					Camera c = g.GetComponent<Camera>();
-					if (g.tag == "MainCamera" && g.activeInHierarchy && c != null && c.enabled) return c;
-				}
-				return null;
-			}
+			get { return Array.Find(FindObjectsOfType<Camera>(), c => c.tag == "MainCamera" && c.enabled); }
 		}
 		float halfWidth { get { return orthographicSize * Screen.width / Screen.height; } }
 		public Vector3 ViewportToWorldPoint(Vector3 v)
@@ -114,25 +106,16 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			bool found = false;
 			RaycastHit hit;
-			foreach (Collider c in colliders())
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
 				if (((1 << c.gameObject.layer) & layerMask) != 0 && c.Raycast(new Ray(origin, direction), out hit, maxDistance)
 					&& (!found || hit.distance < hitInfo.distance)) { hitInfo = hit; found = true; }
 			return found;
 		}
-		static List<Collider> colliders()
-		{
-			List<Collider> list = new List<Collider>();
-			foreach (GameObject g in Host.objects)
-				if (g.activeInHierarchy)
-					foreach (Component c in g.components)
-						if (c is Collider) list.Add((Collider)c);
-			return list;
-		}
 		static Rigidbody body(Collider c)
 		{
-			for (Transform t = c.transform; t != null; t = t.parent)
-				if (t.GetComponent<Rigidbody>() != null) return t.GetComponent<Rigidbody>();
-			return null;
+			Rigidbody found = null;
+			for (Transform t = c.transform; t != null && found == null; t = t.parent) found = t.GetComponent<Rigidbody>();
+			return found;
 		}
 
 		/// <summary>Moves bodies by their velocity, then sends enter, stay and exit for overlapping pairs of which one has a body.</summary>
@@ -140,25 +123,24 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in Host.objects.ToArray())
 				if (g.activeInHierarchy && g.rigidbody != null) g.transform.position += g.rigidbody.velocity * dt;
-			List<Collider> list = colliders();
+			Collider[] list = Object.FindObjectsOfType<Collider>();
 			HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
-			for (int i = 0; i < list.Count; i++)
-				for (int j = i + 1; j < list.Count; j++)
+			for (int i = 0; i < list.Length; i++)
+				for (int j = i + 1; j < list.Length; j++)
 				{
 					Rigidbody a = body(list[i]), b = body(list[j]);
 					if (a == b || !list[i].bounds.Intersects(list[j].bounds)) continue;
 					Tuple<Collider, Collider> pair = Tuple.Create(list[i], list[j]);
 					now.Add(pair);
-					send(pair, touching.Contains(pair) ? "Stay" : "Enter");
+					send(pair, a, b, touching.Contains(pair) ? "Stay" : "Enter");
 				}
 			foreach (Tuple<Collider, Collider> pair in touching)
-				if (!now.Contains(pair) && pair.Item1 != null && pair.Item2 != null) send(pair, "Exit");
+				if (!now.Contains(pair) && pair.Item1 != null && pair.Item2 != null) send(pair, body(pair.Item1), body(pair.Item2), "Exit");
 			touching = now;
 		}
-		static void send(Tuple<Collider, Collider> pair, string phase)
+		static void send(Tuple<Collider, Collider> pair, Rigidbody b1, Rigidbody b2, string phase)
 		{
 			Collider c1 = pair.Item1, c2 = pair.Item2;
-			Rigidbody b1 = body(c1), b2 = body(c2);
 			if (c1.isTrigger || c2.isTrigger)
 			{
 				if (phase == "Stay") return;

@@ -93,11 +93,7 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public AudioSource audio { get { return gameObject.audio; } }
 		public Animation animation { get { return gameObject.animation; } }
-		public void SendMessage(string methodName)
-		{
-			foreach (Component c in gameObject.components.ToArray())
-				if (c is MonoBehaviour) Host.call((MonoBehaviour)c, methodName);
-		}
+		public void SendMessage(string methodName) { Host.sendAll(gameObject, methodName, null); }
 	}
 
 	public class Behaviour : Component
