@@ -55,11 +55,18 @@ public static class Program
 				if (words.Length >= 8) t.rotation = Quaternion.Euler(vector(words, 5));
 				return true;
 			case "push": find(words[1]).rigidbody.velocity = vector(words, 2); return true;
+			case "slip":
+				WheelCollider wheel = find(words[1]).GetComponent<WheelCollider>();
+				wheel.groundHit = new WheelHit { point = wheel.transform.position, normal = Vector3.up, sidewaysSlip = number(words[2]), forwardSlip = number(words[3]) };
+				return true;
 			case "show": show(); return true;
 			case "quit": Application.Quit(); return true;
 		}
 		return false;
 	}
+
+	// An angle that rounds to 0 or 360 reads as 0.
+	static float angle(float a) { return a < .05f || a >= 359.95f ? 0 : a; }
 
 	// A line for each active object that shows something.
 	static void show()
@@ -74,6 +81,8 @@ public static class Program
 			Light light = g.GetComponent<Light>();
 			Pallet pallet = g.GetComponent<Pallet>();
 			Renderer renderer = g.GetComponent<Renderer>();
+			Skidmarks skidmarks = g.GetComponent<Skidmarks>();
+			Camera camera = g.GetComponent<Camera>();
 			if (mesh != null && mesh.text != "") s += " text=\"" + mesh.text.Replace("\n", "\\n") + "\"";
 			if (guiText != null && guiText.text != "") s += " text=\"" + guiText.text + "\"";
 			foreach (AudioSource audio in g.GetComponents<AudioSource>())
@@ -81,8 +90,14 @@ public static class Program
 			if (wheel != null) s += string.Format(" motor={0:F1} brake={1:F1} steer={2:F1}", wheel.motorTorque, wheel.brakeTorque, wheel.steerAngle);
 			if (light != null) s += string.Format(" light={0:F2}", light.intensity);
 			if (pallet != null) s += string.Format(" pallet={0} age={1:F1} damage={2}", pallet.getID(), pallet.age, pallet.damage);
+			if (renderer != null && (renderer.material.mainTextureOffset.x != 0 || renderer.material.mainTextureOffset.y != 0))
+				s += string.Format(" offset=({0:F2}, {1:F2})", renderer.material.mainTextureOffset.x, renderer.material.mainTextureOffset.y);
+			if (skidmarks != null) s += " skidmarks=" + skidmarks.count;
+			if (camera != null) s += " camera looks=" + t.forward + (camera.enabled ? "" : " off");
+			Vector3 e = t.rotation.eulerAngles, turn = new Vector3(angle(e.x), angle(e.y), angle(e.z));
+			string turned = turn != Vector3.zero ? " rotation=" + turn : "";
 			if (s != "" || (renderer != null && renderer.enabled) || g.GetComponent<GUITexture>() != null || g.GetComponent<ParticleSystem>() != null)
-				Console.WriteLine(g.name + " " + t.position + s);
+				Console.WriteLine(g.name + " " + t.position + turned + s);
 		}
 	}
 }
