@@ -90,8 +90,8 @@ public static class Program
 			if (wheel != null) s += string.Format(" motor={0:F1} brake={1:F1} steer={2:F1}", wheel.motorTorque, wheel.brakeTorque, wheel.steerAngle);
 			if (light != null) s += string.Format(" light={0:F2}", light.intensity);
 			if (pallet != null) s += string.Format(" pallet={0} age={1:F1} damage={2}", pallet.getID(), pallet.age, pallet.damage);
-			if (renderer != null && (renderer.material.mainTextureOffset.x != 0 || renderer.material.mainTextureOffset.y != 0))
-				s += string.Format(" offset=({0:F2}, {1:F2})", renderer.material.mainTextureOffset.x, renderer.material.mainTextureOffset.y);
+			Vector2 offset = renderer != null ? renderer.material.mainTextureOffset : new Vector2();
+			if (offset.x != 0 || offset.y != 0) s += string.Format(" offset=({0:F2}, {1:F2})", offset.x, offset.y);
 			if (skidmarks != null) s += " skidmarks=" + skidmarks.count;
 			if (camera != null) s += " camera looks=" + t.forward + (camera.enabled ? "" : " off");
 			Vector3 e = t.rotation.eulerAngles, turn = new Vector3(angle(e.x), angle(e.y), angle(e.z));
