@@ -14,9 +14,9 @@ public class DPIGUITexture : MonoBehaviour
 		float texAspect = w/h;
 		
 		// Width is divided by screen aspect so the texture keeps its shape. Example: a 200x100
-		// inset with size 0.05 on 16:9 gives valH 0.1 and valW ≈ 0.056.
+		// inset with size 0.05 on 16:9 gives valH 0.05 and valW ≈ 0.056.
 		float valW = texAspect*size/aspect;
-		float valH = texAspect*size;
+		float valH = size;
 		
 		transform.localScale = new Vector3(valW, valH, 1);
 		

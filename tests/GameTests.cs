@@ -338,6 +338,12 @@ public class GameTests
 		Assert.Equal(-brake.width / 2, brake.x, 2);
 		Assert.Equal(108, brake.height, 2);
 		Assert.Equal(.08f * 720 / 1280, find("CamLeftButton").transform.localScale.x, 4);
+		GUITexture wide = new GameObject("Wide").AddComponent<GUITexture>();
+		wide.pixelInset = new Rect(0, 0, 128, 64);
+		wide.gameObject.AddComponent<DPIGUITexture>();
+		run(1);
+		Vector3 scale = wide.transform.localScale;
+		Assert.Equal(2, scale.x * Screen.width / (scale.y * Screen.height), 3);   // keeps the texture's shape
 		Transform help = find("HelpText").transform;
 		Assert.Equal(1, help.childCount);
 		Assert.Equal(0, help.GetChild(0).childCount);   // a shadow makes no shadow of its own

@@ -589,7 +589,7 @@ namespace AssemblyCSharp
 			
 			this.points += points;
 			panel.GetComponent<DeliveredPanel>().setValues(
-				POINTS_BASE,
+				POINTS_BASE * pointsMultip,
 				timeBonus,
 				damage,
 				points );
