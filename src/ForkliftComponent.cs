@@ -1,7 +1,5 @@
-using System;
 using AssemblyCSharp;
 using UnityEngine;
-using Object = System.Object;
 
 public class ForkliftComponent : MonoBehaviour
 {

@@ -42,7 +42,7 @@ public class LightmapLightApproximator : MonoBehaviour {
             // Rays that hit nothing, or hit a collider that is not a mesh, do not count toward the
             // average.
             if (Physics.Raycast(
-                ((Component)this.rayCasterTransforms[rayID]).transform.position,
+                this.rayCasterTransforms[rayID].transform.position,
                 this.rayDirection,
                 out raycastHit,
                 this.rayMaxDistance,
@@ -52,14 +52,14 @@ public class LightmapLightApproximator : MonoBehaviour {
                 // lightmapCoord is only filled in for MeshCollider hits, which is why the type is
                 // checked.
                 MeshCollider meshCollider = raycastHit.collider as MeshCollider;
-                Renderer renderer = ((Component)raycastHit.collider).renderer;
+                Renderer renderer = raycastHit.collider.renderer;
                 if (renderer != null && meshCollider != null && renderer.lightmapIndex < 250)
                 {
                     LightmapData lightmapData = LightmapSettings.lightmaps[renderer.lightmapIndex];
                     Texture2D texture = lightmapData.lightmapFar;
                     Vector2 vector2 = raycastHit.lightmapCoord;
-                    vector2.x *= (float)texture.width;
-                    vector2.y *= (float)texture.height;
+                    vector2.x *= texture.width;
+                    vector2.y *= texture.height;
                     // Only the red channel is used as brightness.
                     Color pixel = texture.GetPixel((int)vector2.x, (int)vector2.y);
                     this.avgLight += pixel.r;
