@@ -138,8 +138,8 @@ public class Joystick3D : MonoBehaviour
 
 		if(_inputID != -1)
 		{
-			float _curInputY = pos.y / Screen.height - _inputStartPos.y;
-			float newPos = _curInputY - _middleScreenPos.y;
+			float curInputY = pos.y / Screen.height - _inputStartPos.y;
+			float newPos = curInputY - _middleScreenPos.y;
 						
 			// Keeps the offset within ±MaxMovement in screen-height units, so getValue stays
 			// within -1..1 while held.

@@ -57,11 +57,11 @@ public class LightmapLightApproximator : MonoBehaviour {
                 {
                     LightmapData lightmapData = LightmapSettings.lightmaps[renderer.lightmapIndex];
                     Texture2D texture = lightmapData.lightmapFar;
-                    Vector2 vector2 = raycastHit.lightmapCoord;
-                    vector2.x *= texture.width;
-                    vector2.y *= texture.height;
+                    Vector2 pixelCoord = raycastHit.lightmapCoord;
+                    pixelCoord.x *= texture.width;
+                    pixelCoord.y *= texture.height;
                     // Only the red channel is used as brightness.
-                    Color pixel = texture.GetPixel((int)vector2.x, (int)vector2.y);
+                    Color pixel = texture.GetPixel((int)pixelCoord.x, (int)pixelCoord.y);
                     this.avgLight += pixel.r;
                     rayCount++;
                 }

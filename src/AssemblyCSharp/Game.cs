@@ -445,23 +445,23 @@ public class Game : MonoBehaviour
 			}
 		}
 		print ("Number of valid positions: "+allowedPositions.Count+" total number of positions: "+_palletPos.Length+"  skill-level: "+_gameStats.skillLevel );
-		GameObject go2;
+		GameObject pickedPos;
 		// See if our filter worked ( the skilllevel filter can remove all )
 		if( allowedPositions.Count > 0 )
 		{
 			
 			// Pick one at random from the allowed postiions
 			int next = Random.Range( 0, allowedPositions.Count );
-			go2 = allowedPositions[next];
+			pickedPos = allowedPositions[next];
 		}
 		else
 		{
 			// Pick one at random from all postions 
 			int next = Random.Range( 0, _palletPos.Length );
-			go2 = _palletPos[next];
+			pickedPos = _palletPos[next];
 		}
 		
-		return go2;
+		return pickedPos;
 	}
 
 	void OnPalletExit( Pallet pallet )
